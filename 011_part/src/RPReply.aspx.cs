@@ -110,7 +110,7 @@ public partial class regsiter_RPReply : System.Web.UI.Page
         Admin_Service darser = new Admin_Service();
 
         bool res = darser.UpdateUserPass(t_pass, t_user, t_user);
-        if (res)
+        if (!res)
         {
             StaticOper.MessagePop(this.Page, "修改密码失败！");
             return 3;

@@ -104,7 +104,7 @@ public class regsiter_RetrievePass : System.Web.UI.Page, System.Web.SessionState
         }
         else
         {
-            bool isSuccess = ObjAdmin_Service.UpdateUserPass(userName, userPassword, id);
+            bool isSuccess = ObjAdmin_Service.UpdateUserPass(userPassword, userName, id);
             if (!isSuccess)
             {
                  StaticOper.MessagePop(Page, "重置密码失败！");
