@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Data.SqlClient;
 
@@ -14,15 +15,7 @@ namespace DataAccessHelper
         /// </summary>
         public static int ExecuteNonQuery(string connectionString, CommandType cmdType, string cmdText, params SqlParameter[] commandParameters)
         {
-            using (SqlConnection conn = new SqlConnection(connectionString))
-            {
-                conn.Open();
-                using (SqlCommand cmd = PrepareCommand(conn, null, cmdType, cmdText, commandParameters))
-                {
-                    try { return cmd.ExecuteNonQuery(); }
-                    finally { cmd.Parameters.Clear(); }
-                }
-            }
+            return Run(connectionString, cmdType, cmdText, commandParameters, cmd => cmd.ExecuteNonQuery());
         }
 
         /// <summary>
@@ -30,11 +23,7 @@ namespace DataAccessHelper
         /// </summary>
         public static int ExecuteNonQuery(SqlTransaction trans, CommandType cmdType, string cmdText, params SqlParameter[] commandParameters)
         {
-            using (SqlCommand cmd = PrepareCommand(trans.Connection, trans, cmdType, cmdText, commandParameters))
-            {
-                try { return cmd.ExecuteNonQuery(); }
-                finally { cmd.Parameters.Clear(); }
-            }
+            return Run(trans.Connection, trans, cmdType, cmdText, commandParameters, cmd => cmd.ExecuteNonQuery());
         }
 
         /// <summary>
@@ -42,15 +31,7 @@ namespace DataAccessHelper
         /// </summary>
         public static object ExecuteScalar(string connectionString, CommandType cmdType, string cmdText, params SqlParameter[] commandParameters)
         {
-            using (SqlConnection conn = new SqlConnection(connectionString))
-            {
-                conn.Open();
-                using (SqlCommand cmd = PrepareCommand(conn, null, cmdType, cmdText, commandParameters))
-                {
-                    try { return cmd.ExecuteScalar(); }
-                    finally { cmd.Parameters.Clear(); }
-                }
-            }
+            return Run(connectionString, cmdType, cmdText, commandParameters, cmd => cmd.ExecuteScalar());
         }
 
         /// <summary>
@@ -58,11 +39,7 @@ namespace DataAccessHelper
         /// </summary>
         public static object ExecuteScalar(SqlTransaction trans, CommandType cmdType, string cmdText, params SqlParameter[] commandParameters)
         {
-            using (SqlCommand cmd = PrepareCommand(trans.Connection, trans, cmdType, cmdText, commandParameters))
-            {
-                try { return cmd.ExecuteScalar(); }
-                finally { cmd.Parameters.Clear(); }
-            }
+            return Run(trans.Connection, trans, cmdType, cmdText, commandParameters, cmd => cmd.ExecuteScalar());
         }
 
         /// <summary>
@@ -70,14 +47,12 @@ namespace DataAccessHelper
         /// </summary>
         public static DataTable DataTable(string connectionString, CommandType cmdType, string cmdText, params SqlParameter[] commandParameters)
         {
-            using (SqlConnection conn = new SqlConnection(connectionString))
-            using (SqlCommand cmd = PrepareCommand(conn, null, cmdType, cmdText, commandParameters))
+            return Run(connectionString, cmdType, cmdText, commandParameters, cmd =>
             {
                 DataTable dt = new DataTable();
-                try { new SqlDataAdapter(cmd).Fill(dt); }
-                finally { cmd.Parameters.Clear(); }
+                new SqlDataAdapter(cmd).Fill(dt);
                 return dt;
-            }
+            });
         }
 
         /// <summary>
@@ -89,21 +64,39 @@ namespace DataAccessHelper
             return dt.Rows.Count > 0 ? dt.Rows[0] : null;
         }
 
-        private static SqlCommand PrepareCommand(SqlConnection conn, SqlTransaction trans, CommandType cmdType, string cmdText, SqlParameter[] commandParameters)
+        private static T Run<T>(string connectionString, CommandType cmdType, string cmdText, SqlParameter[] commandParameters, Func<SqlCommand, T> execute)
         {
-            SqlCommand cmd = new SqlCommand(cmdText, conn, trans);
-            cmd.CommandType = cmdType;
-            if (commandParameters != null)
+            using (SqlConnection conn = new SqlConnection(connectionString))
             {
-                foreach (SqlParameter parm in commandParameters)
+                conn.Open();
+                return Run(conn, null, cmdType, cmdText, commandParameters, execute);
+            }
+        }
+
+        private static T Run<T>(SqlConnection conn, SqlTransaction trans, CommandType cmdType, string cmdText, SqlParameter[] commandParameters, Func<SqlCommand, T> execute)
+        {
+            using (SqlCommand cmd = new SqlCommand(cmdText, conn, trans))
+            {
+                cmd.CommandType = cmdType;
+                if (commandParameters != null)
                 {
-                    if (parm != null)
+                    foreach (SqlParameter parm in commandParameters)
                     {
-                        cmd.Parameters.Add(parm);
+                        if (parm != null)
+                        {
+                            cmd.Parameters.Add(parm);
+                        }
                     }
                 }
+                try
+                {
+                    return execute(cmd);
+                }
+                finally
+                {
+                    cmd.Parameters.Clear();
+                }
             }
-            return cmd;
         }
     }
 }

@@ -132,5 +132,23 @@ namespace BackEnd.Tests
             HttpContext.Current.Response.Flush();
             Assert.Contains("top.location.href='/login/SysLogin.aspx'", output.ToString());
         }
+
+        [Fact]
+        public void SignOut_ExpiresTheCookieAndSendsToTheRightSignInPage()
+        {
+            StringWriter output = TestEnvironment.NewContext();
+            SystemLogin.Exist();
+            HttpCookie admin = HttpContext.Current.Response.Cookies[HttpUtility.UrlEncode(SystemLogin.Admin)];
+            Assert.Equal("", admin.Value);
+            Assert.True(admin.Expires < System.DateTime.Now);
+            HttpContext.Current.Response.Flush();
+            Assert.Contains("<Script Language='JavaScript'>top.location.href='/login/SysLogin.aspx'</script>", output.ToString());
+
+            output = TestEnvironment.NewContext();
+            SystemLogin.TeacherExist();
+            Assert.True(HttpContext.Current.Response.Cookies[HttpUtility.UrlEncode(SystemLogin.Teacher)].Expires < System.DateTime.Now);
+            HttpContext.Current.Response.Flush();
+            Assert.Contains("top.location.href='/login/Login.aspx'", output.ToString());
+        }
     }
 }
