@@ -44,7 +44,7 @@ namespace BackEnd.Tests
 
             int count;
             DataTable page = admins.Pageing(1, 1000, out count);
-            Assert.Contains(user, page.Rows.Cast<DataRow>().Select(r => (string)r["username"]));
+            Assert.Contains(user, TestEnvironment.Column(page, "username"));
             Assert.Equal(count, page.Rows.Count);
 
             string phoneUser = TestEnvironment.Unique("adm");
@@ -52,7 +52,7 @@ namespace BackEnd.Tests
             Assert.True(admins.Insert(phoneUser, "pw", "答案", "问题", phone, "管理员", "", true, true, DateTime.Now));
             Assert.Equal(phoneUser, admins.GetPhoneModel(phone)["username"]);
             Assert.Null(admins.GetPhoneModel("no such phone"));
-            Assert.DoesNotContain(phoneUser, admins.Pageing(1, 1000, out count).Rows.Cast<DataRow>().Select(r => (string)r["username"]));
+            Assert.DoesNotContain(phoneUser, TestEnvironment.Column(admins.Pageing(1, 1000, out count), "username"));
 
             string renamed = TestEnvironment.Unique("adm");
             Assert.True(admins.UpdateUserPass("NewPass", renamed, phoneUser));

@@ -19,7 +19,7 @@ namespace BackEnd.Tests
         {
             int count;
             var table = (DataTable)performances.QueryPaging(world.School, "", "", "", "", "", "", "", "", "", "", avgExp, avg, "", "", "", "", dateExp, date, "", name, "", 10, 1, out count);
-            return table.Rows.Cast<DataRow>().Select(r => (string)r["tp_id"]).ToArray();
+            return TestEnvironment.Column(table, "tp_id");
         }
 
         [Fact]
@@ -91,7 +91,7 @@ namespace BackEnd.Tests
 
             Assert.Equal(1, bin.setRestore(record));
             Assert.Equal(70.0, performances.SelectEditItem(record)["tp_avg"]);
-            Assert.DoesNotContain(record, bin.Paging(10000, 1, out count).Rows.Cast<DataRow>().Select(r => (string)r["tp_id"]));
+            Assert.DoesNotContain(record, TestEnvironment.Column(bin.Paging(10000, 1, out count), "tp_id"));
         }
 
         [Fact]
@@ -116,7 +116,7 @@ namespace BackEnd.Tests
             Assert.Equal(world.Tag + "学期", byTerm["tm_name"]);
             Assert.Equal(85.28, byTerm["tp_pass"]);
             Assert.Equal(15.0, byTerm["tp_er"]);
-            Assert.Contains(world.SchoolName, performances.getStatistics_2("").Rows.Cast<DataRow>().Select(r => (string)r["sl_name"]));
+            Assert.Contains(world.SchoolName, TestEnvironment.Column(performances.getStatistics_2(""), "sl_name"));
 
             DataRow bySubject = performances.getStatistics_3(school).Rows.Cast<DataRow>().Single();
             Assert.Equal(world.Tag + "学科", bySubject["st_name"]);

@@ -32,7 +32,7 @@ namespace BackEnd.Tests
             DataTable found = schools.QueryPaging(name, 10, 1, out count);
             Assert.Equal(1, count);
             Assert.Equal(world.Tag + "类", found.Rows[0]["sc_name"]);
-            Assert.Contains(name, schools.Paging(10000, 1, out count).Rows.Cast<DataRow>().Select(r => (string)r["sl_name"]));
+            Assert.Contains(name, TestEnvironment.Column(schools.Paging(10000, 1, out count), "sl_name"));
 
             Assert.True(schools.Update(world.Classify, name + "改", 3, id));
             Assert.Equal(name + "改", schools.SelectEditItem(id.ToString())["sl_name"]);
@@ -76,7 +76,7 @@ namespace BackEnd.Tests
             Assert.Equal(1, count);
             Assert.Equal(world.SchoolName, found.Rows[0]["sl_name"]);
             Assert.Equal(0, users.Query(world.School.ToString(), "没有此人", 1, 10, out count).Rows.Count);
-            Assert.Contains(id, users.Pageing(1, 10000, out count).Rows.Cast<DataRow>().Select(r => (string)r["ur_id"]));
+            Assert.Contains(id, TestEnvironment.Column(users.Pageing(1, 10000, out count), "ur_id"));
             Assert.True(users.Query(string.Empty, string.Empty, 1, 10000, out count).Rows.Count >= 1);
 
             Assert.True(users.isLogin(id));

@@ -15,9 +15,9 @@ namespace BackEnd.Tests
     {
         private readonly Teacher_Service teachers = new Teacher_Service();
 
-        private static string[] Names(DataTable table, string column = "tb_name")
+        private static string[] Names(DataTable table)
         {
-            return table.Rows.Cast<DataRow>().Select(r => r[column].ToString()).ToArray();
+            return TestEnvironment.Column(table, "tb_name");
         }
 
         private DataTable ByWorkTime(World world, string op, string workTime)
@@ -82,7 +82,7 @@ namespace BackEnd.Tests
 
             DataTable infos = teachers.SelectExcalWriterInfos("'" + first + "'," + second);
             Assert.Equal(2, infos.Rows.Count);
-            Assert.Contains("1981-02-03", Names(infos, "tb_birth"));
+            Assert.Contains("1981-02-03", TestEnvironment.Column(infos, "tb_birth"));
         }
 
         [Fact]
@@ -110,7 +110,7 @@ namespace BackEnd.Tests
             Assert.Null(teachers.SelectEditItem(first));
             int count;
             DataTable binned = bin.Paging(10000, 1, out count);
-            Assert.Contains(first, Names(binned, "tb_id"));
+            Assert.Contains(first, TestEnvironment.Column(binned, "tb_id"));
             Assert.Equal(world.SchoolName, bin.SelectLookItem(second)["sl_name"]);
 
             Assert.False(teachers.isRestoreExistIDNumber(first));
@@ -119,8 +119,8 @@ namespace BackEnd.Tests
 
             Assert.Equal(1, bin.setRestore("'" + second + "'"));
             Assert.Equal("回收乙", teachers.SelectEditItem(second)["tb_name"]);
-            Assert.DoesNotContain(second, Names(bin.Paging(10000, 1, out count), "tb_id"));
-            Assert.Contains(first, Names(bin.Paging(10000, 1, out count), "tb_id"));
+            Assert.DoesNotContain(second, TestEnvironment.Column(bin.Paging(10000, 1, out count), "tb_id"));
+            Assert.Contains(first, TestEnvironment.Column(bin.Paging(10000, 1, out count), "tb_id"));
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Linq;
 using System.IO;
 using System.Web;
 using System.Web.Hosting;
@@ -31,6 +33,14 @@ namespace BackEnd.Tests
             var output = new StringWriter();
             HttpContext.Current = new HttpContext(new SimpleWorkerRequest("default.aspx", "", output));
             return output;
+        }
+
+        /// <summary>
+        /// The values of one column of a table, as text, in row order.
+        /// </summary>
+        public static string[] Column(DataTable table, string column)
+        {
+            return table.Rows.Cast<DataRow>().Select(r => r[column].ToString()).ToArray();
         }
 
         public static string Unique(string prefix)
