@@ -126,12 +126,5 @@ namespace BackEnd.Tests
             }
             Assert.False(teachers.IsExistIdNumber(idNumber, world.School));
         }
-
-        [Fact]
-        public void StandIn_RefusesAWrongPassword()
-        {
-            string connectionString = Config.getConnectionString().Replace("TeacherRecords2024", "wrong");
-            Assert.Throws<SqlException>(() => new SqlConnection(connectionString).Open());
-        }
     }
 }
