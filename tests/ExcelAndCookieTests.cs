@@ -37,6 +37,25 @@ namespace BackEnd.Tests
             Assert.Single(table.Rows);
             Assert.Equal("张三", table.Rows[0]["姓名"]);
             Assert.Equal("一中", table.Rows[0]["学校"]);
+
+            // A title above the header row, and a header that starts in the second column.
+            var titled = new HSSFWorkbook();
+            sheet = titled.CreateSheet("教师");
+            sheet.CreateRow(0).CreateCell(0).SetCellValue("教师名单");
+            header = sheet.CreateRow(1);
+            header.CreateCell(1).SetCellValue("姓名");
+            header.CreateCell(2).SetCellValue("学校");
+            row = sheet.CreateRow(2);
+            row.CreateCell(1).SetCellValue("李四");
+            row.CreateCell(2).SetCellValue("二中");
+            ms = new MemoryStream();
+            titled.Write(ms);
+
+            table = ExcalHelper.RenderDataTableFromExcel(new MemoryStream(ms.ToArray()), "教师", 1);
+
+            Assert.Single(table.Rows);
+            Assert.Equal("李四", table.Rows[0]["姓名"]);
+            Assert.Equal("二中", table.Rows[0]["学校"]);
         }
 
         [Fact]

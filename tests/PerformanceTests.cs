@@ -92,6 +92,12 @@ namespace BackEnd.Tests
             Assert.Equal(1, bin.setRestore(record));
             Assert.Equal(70.0, performances.SelectEditItem(record)["tp_avg"]);
             Assert.DoesNotContain(record, TestEnvironment.Column(bin.Paging(10000, 1, out count), "tp_id"));
+
+            World.RefuseDeletingUndeletable();
+            string kept = world.AddPerformance(world.AddTeacher(World.Undeletable), 70, 80, 20, DateTime.Now);
+            Assert.Equal(0, performances.setRecycle(kept));
+            Assert.NotNull(performances.SelectEditItem(kept));
+            Assert.DoesNotContain(kept, TestEnvironment.Column(bin.Paging(10000, 1, out count), "tp_id"));
         }
 
         [Fact]

@@ -121,6 +121,12 @@ namespace BackEnd.Tests
             Assert.Equal("回收乙", teachers.SelectEditItem(second)["tb_name"]);
             Assert.DoesNotContain(second, TestEnvironment.Column(bin.Paging(10000, 1, out count), "tb_id"));
             Assert.Contains(first, TestEnvironment.Column(bin.Paging(10000, 1, out count), "tb_id"));
+
+            World.RefuseDeletingUndeletable();
+            string kept = world.AddTeacher(World.Undeletable);
+            Assert.Equal(0, teachers.setRecycle(kept));
+            Assert.NotNull(teachers.SelectEditItem(kept));
+            Assert.DoesNotContain(kept, TestEnvironment.Column(bin.Paging(10000, 1, out count), "tb_id"));
         }
     }
 }

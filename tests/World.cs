@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DataAccessHelper;
 using RecordDataService;
 
 namespace BackEnd.Tests
@@ -67,6 +68,20 @@ namespace BackEnd.Tests
             new TeacherPerformance_Service().Insert(id, teacher, year ?? Year, term ?? Term, School, classify ?? Classify, grade ?? Grade,
                 "一班", 45, subject ?? Subject, avg, pass, er, examType ?? ExamType, date, "录入员");
             return id;
+        }
+
+        /// <summary>
+        /// The name of a teacher whose row and performance records the database refuses to delete,
+        /// as SQL Server does on a lock timeout: the stand-in's SQLite gets two triggers.
+        /// </summary>
+        public const string Undeletable = "删不掉";
+
+        public static void RefuseDeletingUndeletable()
+        {
+            SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text,
+                "CREATE TRIGGER IF NOT EXISTS keep_teacher BEFORE DELETE ON TeacherBasic WHEN old.tb_name = '" + Undeletable +
+                "' BEGIN SELECT RAISE(ABORT, 'locked'); END; CREATE TRIGGER IF NOT EXISTS keep_performance BEFORE DELETE ON TeacherPerformance" +
+                " WHEN old.tp_tbid IN (SELECT tb_id FROM TeacherBasic WHERE tb_name = '" + Undeletable + "') BEGIN SELECT RAISE(ABORT, 'locked'); END;");
         }
     }
 }

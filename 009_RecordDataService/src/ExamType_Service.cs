@@ -273,8 +273,8 @@ exists(Select * From TeacherPerformance as tp inner join Exam_Type as et on tp.t
 
         /// <summary>
         /// Splits a comma-separated list, trims spaces and single quotes from each item, and keeps
-        /// only the items that parse as int. For example, "'3', 5,x" becomes "3,5". Null input
-        /// gives an empty string.
+        /// only the items that parse as int. For example, "'3', 5,x" becomes "3,5". A list with
+        /// none left gives NULL, which matches no id.
         /// </summary>
         private static string ToIdList(string list)
         {
@@ -285,7 +285,7 @@ exists(Select * From TeacherPerformance as tp inner join Exam_Type as et on tp.t
                 if (int.TryParse(item.Trim().Trim('\''), out id))
                     ids.Add(id.ToString());
             }
-            return string.Join(",", ids);
+            return ids.Count > 0 ? string.Join(",", ids) : "NULL";
         }
         #endregion
     }

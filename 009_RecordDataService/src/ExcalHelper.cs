@@ -85,7 +85,7 @@ namespace RecordDataService
         {
 
             // This reads only the .xls format. The column count comes from the header row. A data
-            // cell past the last header cell is dropped.
+            // cell before the first or past the last header cell is dropped.
             HSSFWorkbook workbook = new HSSFWorkbook(ExcelFileStream);
             HSSFSheet sheet = (HSSFSheet)workbook.GetSheet(SheetName);
             DataTable table = new DataTable();
@@ -97,11 +97,11 @@ namespace RecordDataService
             // names.
             for (int j = headerRow.FirstCellNum; j < cellCount; j++)
             {
-                DataColumn column = new DataColumn(headerRow.GetCell(j).StringCellValue);
+                DataColumn column = new DataColumn(headerRow.GetCell(j) == null ? "" : headerRow.GetCell(j).StringCellValue);
                 table.Columns.Add(column);
             }
-            // The loop starts right after the sheet's first row.
-            for (int i = (sheet.FirstRowNum + 1); i <= sheet.LastRowNum; i++)
+            // The loop starts right after the header row.
+            for (int i = (HeaderRowIndex + 1); i <= sheet.LastRowNum; i++)
             {
                 HSSFRow row = (HSSFRow)sheet.GetRow(i);
                 DataRow dataRow = table.NewRow();
@@ -111,8 +111,8 @@ namespace RecordDataService
                 if (row != null)
                 {
                     for (int j = row.FirstCellNum; j >= 0 && j < cellCount; j++)
-                        if (row.GetCell(j) != null)
-                            dataRow[j] = row.GetCell(j).ToString();
+                        if (row.GetCell(j) != null && j >= headerRow.FirstCellNum)
+                            dataRow[j - headerRow.FirstCellNum] = row.GetCell(j).ToString();
                 }
 
                 table.Rows.Add(dataRow);

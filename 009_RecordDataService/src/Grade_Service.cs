@@ -262,7 +262,7 @@ exists(Select * From TeacherPerformance as tp inner join Grade as ge on tp.tp_ge
 
         /// <summary>
         /// For example, " '7',8 , a" becomes "7,8". Items that do not parse as int are dropped, and
-        /// null input gives an empty string.
+        /// a list with none left gives NULL, which matches no id.
         /// </summary>
         private static string ToIdList(string list)
         {
@@ -273,7 +273,7 @@ exists(Select * From TeacherPerformance as tp inner join Grade as ge on tp.tp_ge
                 if (int.TryParse(item.Trim().Trim('\''), out id))
                     ids.Add(id.ToString());
             }
-            return string.Join(",", ids);
+            return ids.Count > 0 ? string.Join(",", ids) : "NULL";
         }
         #endregion
     }

@@ -269,8 +269,8 @@ namespace RecordDataService
         }
 
         /// <summary>
-        /// For example, "1,'2',zz" becomes "1,2". Only int items are kept, and null input gives an
-        /// empty string.
+        /// For example, "1,'2',zz" becomes "1,2". Only int items are kept, and a list with none
+        /// left gives NULL, which matches no id.
         /// </summary>
         private static string ToIdList(string list)
         {
@@ -281,7 +281,7 @@ namespace RecordDataService
                 if (int.TryParse(item.Trim().Trim('\''), out id))
                     ids.Add(id.ToString());
             }
-            return string.Join(",", ids);
+            return ids.Count > 0 ? string.Join(",", ids) : "NULL";
         }
         #endregion
 

@@ -35,9 +35,8 @@ namespace RecordDataService
                     names.Add(name);
                 }
             }
-            // An empty or null list gives an empty string, which leaves "IN()" in the caller's
-            // SQL.
-            return string.Join(",", names);
+            // An empty or null list gives NULL, so the caller's "IN(NULL)" matches nothing.
+            return names.Count > 0 ? string.Join(",", names) : "NULL";
         }
     }
 }

@@ -122,6 +122,7 @@ namespace RecordDataService
                 catch (Exception exc)
                 {
                     sqlTrans.Rollback();
+                    re = 0;
                 }
                 return re;
 

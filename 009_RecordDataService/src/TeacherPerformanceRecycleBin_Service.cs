@@ -111,6 +111,7 @@ namespace RecordDataService
                 catch (Exception exc)
                 {
                     sqlTrans.Rollback();
+                    re = 0;
                 }
                 return re;
 

@@ -731,10 +731,11 @@ namespace RecordDataService
                     // Rolling back undoes the copy as well as the delete, so the two tables keep
                     // matching.
                     tran.Rollback();
+                    result = 0;
                 }
 
                 // The value returned is the number of rows the INSERT copied into the recycle bin,
-                // not the number deleted.
+                // not the number deleted, and 0 after a rollback.
                 return result;
             }
         }

@@ -664,8 +664,7 @@ namespace RecordDataService
 		/// Copies the listed teachers into TeacherBasicRecycleBin and then deletes them from
 		/// TeacherBasic, both inside one transaction, so either both steps take effect or neither
 		/// does. It returns the number of rows copied. If any step throws, the work is rolled back,
-		/// the exception is swallowed, and the value returned is whatever reval held when the
-		/// failure happened.
+		/// the exception is swallowed, and the value returned is 0.
 		/// </summary>
 		public int setRecycle(string deleteList)
 		{
@@ -693,6 +692,7 @@ namespace RecordDataService
                 catch (Exception)
                 {
                     tran.Rollback();
+                    reval = 0;
                 }
                 // Returns after the catch, so callers see a count and never an exception from the
                 // SQL steps.
