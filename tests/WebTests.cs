@@ -65,19 +65,20 @@ namespace BackEnd.Tests
 
             string reply = browser.Post(page, Fields("txtPhone", phone, "btnSubmit", "下一步"));
             Assert.Contains("最喜欢的颜色", reply);
+            var newPassword = Fields("txtt_user", user, "txtt_pass", "New2", "txtt_pass2", "New2", "btnUpdate", "确定");
+            Assert.Contains("alert('修改密码失败！')", browser.Post(reply, newPassword));
+            Assert.Contains("<title>找回密码</title>", browser.Get("regsiter/RetrievePass.aspx?id=" + user));
             Assert.Contains("alert('密码提问失败！')", browser.Post(reply, Fields("txtOldAnswer", "红色", "btnSubmit", "下一步")));
             string retrieve = browser.Post(reply, Fields("txtOldAnswer", "蓝色", "btnSubmit", "下一步"));
             Assert.Contains("重设用户名和密码", retrieve);
+            Assert.Contains("alert('保存成功！')", browser.Post(reply, newPassword));
+            Assert.NotNull(admins.Login(user, "new2"));
 
             string renamed = TestEnvironment.Unique("rp");
             string complete = browser.Post(retrieve, Fields("txtt_user", renamed, "txtt_pass", "New1", "txtt_pass2", "New1", "btnUpdate", "确定"));
             Assert.Contains("找回密码完成", complete);
             Assert.NotNull(admins.Login(renamed, "new1"));
             Assert.False(admins.isExistUserName(user));
-
-            page = browser.Get("regsiter/RPReply.aspx?id=" + renamed);
-            Assert.Contains("alert('保存成功！')", browser.Post(page, Fields("txtt_user", renamed, "txtt_pass", "New2", "txtt_pass2", "New2", "btnUpdate", "确定")));
-            Assert.NotNull(admins.Login(renamed, "new2"));
         }
 
         [Fact]

@@ -63,6 +63,8 @@ public partial class regsiter_RPReply : System.Web.UI.Page
         string inputOldAnswer=this.txtOldAnswer.Text;
         if(inputOldAnswer==dr["answer"].ToString())
         {
+            // Only the account whose question was answered may have its password set again.
+            Session["answeredUser"] = dr["username"].ToString();
             Server.Transfer(string.Format("RetrievePass.aspx?id={0}", dr["username"]), true);
         }
         else
@@ -109,7 +111,7 @@ public partial class regsiter_RPReply : System.Web.UI.Page
 
         Admin_Service darser = new Admin_Service();
 
-        bool res = darser.UpdateUserPass(t_pass, t_user, t_user);
+        bool res = this.ViewState["gid"].Equals(Session["answeredUser"]) && darser.UpdateUserPass(t_pass, t_user, this.ViewState["gid"]);
         if (!res)
         {
             StaticOper.MessagePop(this.Page, "修改密码失败！");

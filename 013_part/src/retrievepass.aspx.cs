@@ -40,7 +40,7 @@ public class regsiter_RetrievePass : System.Web.UI.Page, System.Web.SessionState
         if (!IsPostBack)
         {
             
-            if (!string.IsNullOrEmpty(Request["id"]))
+            if (!string.IsNullOrEmpty(Request["id"]) && Request["id"] == (string)Session["answeredUser"])
             {
                 
                 Admin_Service ObjAdmin_Service = new Admin_Service();
