@@ -24,7 +24,7 @@ cleanup() { kill "${pids[@]}" 2>/dev/null || true; wait; }
 trap cleanup EXIT
 trap 'exit 130' INT TERM
 
-dotnet "$SQL_SERVER" --port "$SQL_PORT" --db "$DB_FILE" --schema 009_RecordDataService/schema.sql \
+dotnet "$SQL_SERVER" --port "$SQL_PORT" --db "$DB_FILE" --schema RecordDataService/schema.sql \
     --user sa --password "$SQL_PASSWORD" &
 pids+=($!)
 fastcgi-mono-server4 /applications=/:"$PWD/web" /socket=tcp:127.0.0.1:"$FCGI_PORT" &
