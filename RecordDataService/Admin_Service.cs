@@ -226,9 +226,9 @@ namespace RecordDataService
             string sql = @" UPDATE [admin] SET [password] = @password WHERE [username] = @username";
 
             SqlParameter para_username = new SqlParameter("@username", SqlDbType.NVarChar);
-            para_username.Value = username.ToString().Trim().ToLower();
+            para_username.Value = username.Trim().ToLower();
             SqlParameter para_password = new SqlParameter("@password", SqlDbType.NVarChar);
-            para_password.Value = FormsAuthentication.HashPasswordForStoringInConfigFile(newPassword.ToString().Trim().ToLower(), "MD5");
+            para_password.Value = FormsAuthentication.HashPasswordForStoringInConfigFile(newPassword.Trim().ToLower(), "MD5");
 
             if (SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, sql, para_password, para_username) > 0)
             {

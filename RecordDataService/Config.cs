@@ -15,10 +15,10 @@ namespace RecordDataService
             0x11, 0x12, 0x13, 0x14, 0x15, 0x16, 0x17, 0x18 };
         public static string getConnectionString()
         {
-            string s1 = EncryptString.Decrypt(ConfigurationManager.AppSettings["password"], defaultKey);
-            string s2 = ConfigurationManager.ConnectionStrings["ResourcesConnStr"].ToString();
+            string password = EncryptString.Decrypt(ConfigurationManager.AppSettings["password"], defaultKey);
+            string connection = ConfigurationManager.ConnectionStrings["ResourcesConnStr"].ToString();
 
-            return string.Format("Password = {0};{1}", s1, s2);
+            return string.Format("Password = {0};{1}", password, connection);
         }
 
         public static string getEncryptConnectionSql(string value)

@@ -60,13 +60,7 @@ namespace RecordDataService
 
             cs.Write(byt, 0, byt.Length);
             cs.FlushFinalBlock();
-            try
-            {
-                cs.Close();
-            }
-            finally {
-
-            }
+            cs.Close();
             byte[] b = ms.ToArray();
             for (int i = 0; i < b.Length; i++)
             {
@@ -102,12 +96,7 @@ namespace RecordDataService
             cs.Write(byt, 0, byt.Length);
             cs.FlushFinalBlock();
 
-            try
-            {
-                cs.Close();
-            }
-            finally { 
-            }
+            cs.Close();
 
             return Encoding.GetEncoding("utf-8").GetString(ms.ToArray());
         }

@@ -42,14 +42,14 @@ namespace RecordDataService
         public bool Update(Object et_name, Object et_sort, Object et_id)
         {
             string cmdText = " UPDATE [Exam_Type] SET [et_name] = @et_name, [et_sort] = @et_sort WHERE [et_id] = @et_id";
-            SqlParameter paraNAme = new SqlParameter("@et_name", SqlDbType.VarChar);
-            paraNAme.Value = et_name;
+            SqlParameter paraName = new SqlParameter("@et_name", SqlDbType.VarChar);
+            paraName.Value = et_name;
             SqlParameter paraSort = new SqlParameter("@et_sort", SqlDbType.Int);
             paraSort.Value = et_sort;
             SqlParameter paraId = new SqlParameter("@et_id", SqlDbType.Int);
             paraId.Value = et_id;
 
-            Boolean result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, cmdText, paraNAme, paraSort, paraId) > 0;
+            Boolean result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, cmdText, paraName, paraSort, paraId) > 0;
             if (result)
                 return true;
             return false;

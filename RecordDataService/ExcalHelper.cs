@@ -23,7 +23,7 @@ namespace RecordDataService
             HSSFWorkbook hssfworkbook = new HSSFWorkbook();
             MemoryStream ms = new MemoryStream();
 
-            HSSFSheet sheet = (HSSFSheet)hssfworkbook.CreateSheet(sheetName); ;
+            HSSFSheet sheet = (HSSFSheet)hssfworkbook.CreateSheet(sheetName);
 
             HSSFRow headerRow = (HSSFRow)sheet.CreateRow(0);
 

@@ -42,14 +42,14 @@ namespace RecordDataService
         public bool Update(Object ge_name, Object ge_sort, Object ge_id)
         {
             string cmdText = " UPDATE [Grade] SET [ge_name] = @ge_name, [ge_sort] = @ge_sort WHERE [ge_id] = @ge_id";
-            SqlParameter paraNAme = new SqlParameter("@ge_name", SqlDbType.VarChar);
-            paraNAme.Value = ge_name;
+            SqlParameter paraName = new SqlParameter("@ge_name", SqlDbType.VarChar);
+            paraName.Value = ge_name;
             SqlParameter paraSort = new SqlParameter("@ge_sort", SqlDbType.Int);
             paraSort.Value = ge_sort;
             SqlParameter paraId = new SqlParameter("@ge_id", SqlDbType.Int);
             paraId.Value = ge_id;
 
-            Boolean result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, cmdText, paraNAme, paraSort, paraId) > 0;
+            Boolean result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, cmdText, paraName, paraSort, paraId) > 0;
             if (result)
                 return true;
             return false;

@@ -42,14 +42,14 @@ namespace RecordDataService
         public bool Update(Object mr_name, Object mr_sort, Object  mr_id)
         {
             string cmdText = " UPDATE [Major] SET [mr_name] = @mr_name, [mr_sort] = @mr_sort WHERE [mr_id] = @mr_id";
-            SqlParameter paraNAme = new SqlParameter("@mr_name", SqlDbType.VarChar);
-            paraNAme.Value = mr_name;
+            SqlParameter paraName = new SqlParameter("@mr_name", SqlDbType.VarChar);
+            paraName.Value = mr_name;
             SqlParameter paraSort = new SqlParameter("@mr_sort", SqlDbType.Int);
             paraSort.Value = mr_sort;
             SqlParameter paraId = new SqlParameter("@mr_id", SqlDbType.Int);
             paraId.Value = mr_id;
 
-            Boolean result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, cmdText, paraNAme, paraSort, paraId) > 0;
+            Boolean result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, cmdText, paraName, paraSort, paraId) > 0;
             if (result)
                 return true;
             return false;

@@ -21,7 +21,7 @@ namespace RecordDataService
         public DataRow Login(object username, object password)
         {
             SqlParameter paras_ur_username = new SqlParameter("@ur_username", SqlDbType.VarChar); paras_ur_username.Value = username;
-            SqlParameter paras_ur_password = new SqlParameter("@ur_password", SqlDbType.VarChar); paras_ur_password.Value = EncryptString.Encrypt(password.ToString().Trim().Trim(), keys);
+            SqlParameter paras_ur_password = new SqlParameter("@ur_password", SqlDbType.VarChar); paras_ur_password.Value = EncryptString.Encrypt(password.ToString().Trim(), keys);
             string TSql = "Select [ur_id],[ur_login],[ur_username],[ur_school] From School_User where  ur_username=@ur_username AND ur_password=@ur_password ";
             return SQLServerHepler.DataRow(Config.getConnectionString(), CommandType.Text, TSql, paras_ur_username, paras_ur_password);
         }
@@ -37,7 +37,7 @@ namespace RecordDataService
             SqlParameter paras_ur_username = new SqlParameter("@ur_username", SqlDbType.VarChar); paras_ur_username.Value = ur_username;
 
             SqlParameter paras_ur_password = new SqlParameter("@ur_password", SqlDbType.VarChar);
-            paras_ur_password.Value = EncryptString.Encrypt(ur_password.ToString().Trim().Trim(), keys);
+            paras_ur_password.Value = EncryptString.Encrypt(ur_password.ToString().Trim(), keys);
 
             SqlParameter paras_ur_cdate = new SqlParameter("@ur_cdate", SqlDbType.DateTime); paras_ur_cdate.Value = ur_cdate;
 
@@ -59,7 +59,7 @@ namespace RecordDataService
             SqlParameter paras_ur_username = new SqlParameter("@ur_username", SqlDbType.VarChar); paras_ur_username.Value = ur_username;
 
             SqlParameter paras_ur_password = new SqlParameter("@ur_password", SqlDbType.VarChar);
-            paras_ur_password.Value = EncryptString.Encrypt(ur_password.ToString().Trim().Trim(), keys);
+            paras_ur_password.Value = EncryptString.Encrypt(ur_password.ToString().Trim(), keys);
 
             SqlParameter paras_ur_note = new SqlParameter("@ur_note", SqlDbType.VarChar); paras_ur_note.Value = ur_note;
             
@@ -225,7 +225,7 @@ namespace RecordDataService
             SqlParameter paras_ur_username = new SqlParameter("@ur_username", SqlDbType.VarChar); paras_ur_username.Value = username;
 
             SqlParameter paras_ur_password = new SqlParameter("@ur_password", SqlDbType.VarChar);
-            paras_ur_password.Value = EncryptString.Encrypt(newPassword.ToString().Trim().Trim(), keys);
+            paras_ur_password.Value = EncryptString.Encrypt(newPassword.Trim(), keys);
  
             SqlParameter paras_ur_id = new SqlParameter("@ur_id", SqlDbType.VarChar); paras_ur_id.Value = ur_id;
 

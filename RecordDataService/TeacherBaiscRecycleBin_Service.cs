@@ -119,7 +119,7 @@ namespace RecordDataService
                    sqlTrans.Commit();
 
                 }
-                catch (Exception exc)
+                catch (Exception)
                 {
                     sqlTrans.Rollback();
                     re = 0;

@@ -108,7 +108,7 @@ namespace RecordDataService
                     sqlTrans.Commit();
 
                 }
-                catch (Exception exc)
+                catch (Exception)
                 {
                     sqlTrans.Rollback();
                     re = 0;

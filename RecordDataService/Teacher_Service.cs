@@ -279,13 +279,13 @@ namespace RecordDataService
 		/// Sets only the state column and returns false when no row has that id. The enum value is
 		/// stored as its integer value.
 		/// </summary>
-		public bool setState(string teaherID, TeacherStateType state)
+		public bool setState(string teacherID, TeacherStateType state)
 		{
             string strSql = "Update TeacherBasic set tb_state=@tb_state Where tb_id=@tb_id";
             SqlParameter sp_State = new SqlParameter("@tb_state", SqlDbType.Int);
             sp_State.Value = (int)state;
             SqlParameter sp_id = new SqlParameter("@tb_id", SqlDbType.VarChar);
-            sp_id.Value = teaherID;
+            sp_id.Value = teacherID;
 
             if (DataAccessHelper.SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(),CommandType.Text,strSql,new SqlParameter[]{ sp_State, sp_id})>0)
             {
@@ -295,7 +295,7 @@ namespace RecordDataService
         }
 		#endregion
 
-		#region Exit
+		#region Exist
 		/// <summary>
 		/// Checks whether the ID card number is already used within the given school only. The same
 		/// number at another school does not count.
@@ -590,11 +590,9 @@ namespace RecordDataService
 			if (state.ToString() != string.Empty)
 			{
 				where.Append("tb_state = @tb_state AND ");
-				// The variable name is reused from the date filter, but this one holds the state
-				// parameter in slot 15.
-				SqlParameter sp_date = new SqlParameter("@tb_state", SqlDbType.Int);
-				sp_date.Value = state;
-				param[15] = sp_date;
+				SqlParameter sp_state = new SqlParameter("@tb_state", SqlDbType.Int);
+				sp_state.Value = state;
+				param[15] = sp_state;
 			}
 		}
 
