@@ -63,7 +63,7 @@ public partial class login_SysLogin : System.Web.UI.Page, System.Web.SessionStat
                 //权限模块
                 CookieEncrypt.SetEncryptedCookie("isSystemAdmin", dr["isSystemAdmin"].ToString());
                 CookieEncrypt.SetEncryptedCookie("adminName", dr["adminName"].ToString());
-                CookieEncrypt.SetEncryptedCookie("@admin", dr["username"].ToString());
+                CookieEncrypt.SetEncryptedCookie(SystemLogin.Admin, dr["username"].ToString());
                 // Passing true ends the response here, so nothing after the redirect runs.
                 Response.Redirect("../DH/index.aspx", true);
             }

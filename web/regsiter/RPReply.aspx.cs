@@ -37,11 +37,11 @@ public partial class regsiter_RPReply : System.Web.UI.Page
         {
             if (!string.IsNullOrEmpty(Request["id"]))
             {
-                Admin_Service darser = new Admin_Service();
+                Admin_Service admin_Service = new Admin_Service();
                 string gid = Request["id"];
-                this.ViewState["gid"] = gid.ToString();
+                this.ViewState["gid"] = gid;
 
-                DataRow dr = darser.SelectItem(gid, "username,phone,answer,question");
+                DataRow dr = admin_Service.SelectItem(gid, "username,phone,answer,question");
                 if (dr == null)
                 {
                     Server.Transfer("RPUser.aspx", true);
@@ -57,8 +57,8 @@ public partial class regsiter_RPReply : System.Web.UI.Page
 
     protected void btnSubmit_Click(object sender, EventArgs e)
     {
-        Admin_Service darser = new Admin_Service();
-        DataRow dr = darser.SelectItem(this.ViewState["gid"].ToString(), "username,phone,answer,question");
+        Admin_Service admin_Service = new Admin_Service();
+        DataRow dr = admin_Service.SelectItem(this.ViewState["gid"].ToString(), "username,phone,answer,question");
 
         string inputOldAnswer=this.txtOldAnswer.Text;
         if(inputOldAnswer==dr["answer"].ToString())
@@ -109,9 +109,9 @@ public partial class regsiter_RPReply : System.Web.UI.Page
         string t_user = RecordDataService.PageValidate.InputText(txtt_user.Text, 50);
         string t_pass = RecordDataService.PageValidate.InputText(txtt_pass.Text, 100);
 
-        Admin_Service darser = new Admin_Service();
+        Admin_Service admin_Service = new Admin_Service();
 
-        bool res = this.ViewState["gid"].Equals(Session["answeredUser"]) && darser.UpdateUserPass(t_pass, t_user, this.ViewState["gid"]);
+        bool res = this.ViewState["gid"].Equals(Session["answeredUser"]) && admin_Service.UpdateUserPass(t_pass, t_user, this.ViewState["gid"]);
         if (!res)
         {
             StaticOper.MessagePop(this.Page, "修改密码失败！");

@@ -42,11 +42,7 @@ public class regsiter_RetrievePass : System.Web.UI.Page, System.Web.SessionState
             
             if (!string.IsNullOrEmpty(Request["id"]) && Request["id"] == (string)Session["answeredUser"])
             {
-                
-                Admin_Service ObjAdmin_Service = new Admin_Service();
-                
-                this.ViewState["id"] = Request["id"].ToString();
-                
+                this.ViewState["id"] = Request["id"];
             }
             else
             {
@@ -92,7 +88,6 @@ public class regsiter_RetrievePass : System.Web.UI.Page, System.Web.SessionState
         }
 
 
-        DateTime AddDate = System.DateTime.Now;
         string userName = PageValidate.InputText(txtt_user.Text, 50);
         string userPassword = PageValidate.InputText(txtt_pass.Text, 100);
         Admin_Service ObjAdmin_Service = new Admin_Service();

@@ -28,11 +28,11 @@ public class _edu_statistics_App_Code_J1_Statistics_2 : System.Web.UI.Page, Syst
     /// Hides the base Profile with the DefaultProfile type; the cast throws if another profile type
     /// is configured.
     /// </summary>
-    protected new System.Web.Profile.DefaultProfile Profile
+    protected System.Web.Profile.DefaultProfile Profile
     {
         get { return ((System.Web.Profile.DefaultProfile)(this.Context.Profile)); }
     }
-    protected new System.Web.HttpApplication ApplicationInstance
+    protected System.Web.HttpApplication ApplicationInstance
     {
         get { return this.Context.ApplicationInstance; }
     }

@@ -14,7 +14,7 @@ public partial class _school_J1_TeacherDir : System.Web.UI.Page
         // between requests.
         if (!IsPostBack)
         {
-            schoolid = RecordDataService.SystemLogin.getKeyValue("school");
+            schoolid = RecordDataService.SystemLogin.getKeyValue(SystemLogin.School);
         }
     }
 }
